@@ -103,8 +103,9 @@ public class TrackTests {
 		Track.Do ("click PauseMenu Retry");
 		Assert.Equal (1.5f, Time.timeScale);
 		Assert.False (pause); // unloaded
-		pause = Play<PauseMenu> ();
 		Assert.Equal ("Track", SceneManager.GetActiveScene ().name);
+		Track.Do ("wait 0.1");
+		pause = Object.FindObjectOfType<PauseMenu> ();
 		Track.Do ("key Escape");
 		Track.Do ("click PauseMenu Exit");
 		Assert.Equal ((1.5f, "Please Wait..."), (Time.timeScale, pause.exitLoadingText.text));
@@ -126,7 +127,8 @@ public class TrackTests {
 		Track.Do ("steer 7.6");
 		Assert.Equal ((7.6f, 7.6f, "7"), (Object.FindObjectOfType<RacerController> ().maxSteer, PlayerPrefs.GetFloat ("MaxSteer"), pause.steerText.text));
 		Track.Do ("click PauseMenu Retry");
-		pause = Play<PauseMenu> ();
+		Track.Do ("wait 0.1");
+		pause = Object.FindObjectOfType<PauseMenu> ();
 		Assert.Equal ((7.6f, 7.6f, "7"), (Object.FindObjectOfType<RacerController> ().maxSteer, pause.steerSlider.value, pause.steerText.text));
 	}
 
