@@ -117,8 +117,8 @@ public class MainAd : MonoBehaviour {
     }
 
         /// <summary>
-        /// Downloads the banner image and puts it on the button. If no texture arrives, the image
-        /// is left unchanged.
+        /// Downloads the banner image and puts it on the button. If no texture of at least 480 x 320
+        /// arrives, the image is left unchanged.
         /// </summary>
         private IEnumerator Loadfromweb(string gelen)
     {
@@ -132,7 +132,7 @@ public class MainAd : MonoBehaviour {
 		yield return imageURLWWW;
 		
         
-        if (imageURLWWW.texture != null) { // resim doluysa alttakiler çalışacak
+        if (imageURLWWW.texture != null && imageURLWWW.texture.width >= 480 && imageURLWWW.texture.height >= 320) { // resim doluysa alttakiler çalışacak
 			// Get a sprite
 			Sprite sprite = new Sprite ();
             // The rectangle takes 480 by 320 pixels from the texture's bottom-left corner, so the

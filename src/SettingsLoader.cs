@@ -4,8 +4,8 @@ using System.Collections;
 public class SettingsLoader : MonoBehaviour {
     
     IEnumerator Start () {
-		// Both values read 0 when never saved.
-		Camera.main.aspect = PlayerPrefs.GetFloat ("NativeWidth") / PlayerPrefs.GetFloat ("NativeHeight"); // adjust the screen resolution
+		// Never saved, the camera keeps its own aspect.
+		Camera.main.aspect = PlayerPrefs.GetFloat ("NativeWidth", Camera.main.aspect) / PlayerPrefs.GetFloat ("NativeHeight", 1f); // adjust the screen resolution
 		yield return new WaitForEndOfFrame ();
 	}
 }

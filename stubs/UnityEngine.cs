@@ -124,7 +124,7 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Behaviour {
-		public float aspect;
+		public float aspect = 16f / 9; // the screen's, as on a 1920 x 1080 display
 		public static Camera main => GameObject.FindGameObjectWithTag ("MainCamera")?.GetComponent<Camera> ();
 	}
 

@@ -83,6 +83,9 @@ public class TrackTests {
 	public void ScreenAspectIsTheSavedSize () {
 		Play<SettingsLoader> ("NativeWidth=1920", "NativeHeight=1080");
 		Assert.Equal (1920f / 1080f, Camera.main.aspect);
+		Host.Reset (); // first run: nothing saved, the camera keeps the screen's aspect
+		Play<SettingsLoader> ();
+		Assert.Equal (16f / 9, Camera.main.aspect);
 	}
 
 	[Fact]
