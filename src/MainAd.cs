@@ -41,10 +41,8 @@ public class MainAd : MonoBehaviour {
 
             {
            
-                string swww = www.data; // burada çekilen data yı stringe aldık
-               
                 // Only the first two 'ö' parts are read, and fewer than two disables the button.
-                string[] words = swww.Split('ö'); // Stringden gelen ö lere göre diziyoruz iki tane olacak biri geri kalan biri reklam bilgies
+                string[] words = www.data.Split('ö'); // Stringden gelen ö lere göre diziyoruz iki tane olacak biri geri kalan biri reklam bilgies
                 // 0 gereksiz bilgiler 1 reklam bilgileri
                 if (words.Length < 2)
                 {
@@ -53,11 +51,9 @@ public class MainAd : MonoBehaviour {
                 }
                 PlayerPrefs.SetString("gereksiz", words[0]); // Playerprefs le geriksiz diye bir değişken yapıp words[0] ı attık
                 PlayerPrefs.SetString("gerekli", words[1]); // burada ise reklam bilgilerini gerekli diye bir Playerprefs e attık.
-             string resimlerdizisi = words[1]; // word[1] den gelen bilgileri sıırıyoruz çerçüik işaretine göre
-           
                 // The second part must hold at least seven 'ç' fields, read by position 0 to 6 in
                 // the order listed below. Extra fields are ignored.
-                string[] bolunenson = resimlerdizisi.Split('ç');
+                string[] bolunenson = words[1].Split('ç'); // word[1] den gelen bilgileri sıırıyoruz çerçüik işaretine göre
                 if (bolunenson.Length < 7)
                 {
                     reklambuton.enabled = false;
@@ -120,12 +116,10 @@ public class MainAd : MonoBehaviour {
         /// Downloads the banner image and puts it on the button. If no texture of at least 480 x 320
         /// arrives, the image is left unchanged.
         /// </summary>
-        private IEnumerator Loadfromweb(string gelen)
+        private IEnumerator Loadfromweb(string url)
     {
         
    
-		string url = gelen; // url ye gelen değeri atıyoruz
-       
 		WWW imageURLWWW = new WWW (url);
        
        
@@ -134,10 +128,9 @@ public class MainAd : MonoBehaviour {
         
         if (imageURLWWW.texture != null && imageURLWWW.texture.width >= 480 && imageURLWWW.texture.height >= 320) { // resim doluysa alttakiler çalışacak
 			// Get a sprite
-			Sprite sprite = new Sprite ();
             // The rectangle takes 480 by 320 pixels from the texture's bottom-left corner, so the
             // image is expected to be at least that size. The pivot sits at that corner.
-            sprite = Sprite.Create(imageURLWWW.texture, new Rect(0f, 0f, 480, 320), Vector2.zero);
+            Sprite sprite = Sprite.Create(imageURLWWW.texture, new Rect(0f, 0f, 480, 320), Vector2.zero);
 			
 			//assign the sprite to the button's image
 			
