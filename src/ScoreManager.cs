@@ -160,16 +160,13 @@ public class ScoreManager : MonoBehaviour {
         // This only matches exactly 5, so a counter above 5 never brings the panel back.
         if (oysay == 5) // if the game was finished 5 times
         {
-            int sonuc=1;
-            PlayerPrefs.SetInt("oybaslangic", sonuc); // the 1 send to oybaslangic
-            int oybaslangic1 = PlayerPrefs.GetInt("oybaslangic", 0);
-            PlayerPrefs.SetInt("oy", oybaslangic1); // make oy the value from oybaslangic
+            PlayerPrefs.SetInt("oybaslangic", 1); // the 1 send to oybaslangic
+            PlayerPrefs.SetInt("oy", PlayerPrefs.GetInt("oybaslangic", 0)); // make oy the value from oybaslangic
             oylamasayfasi();
         }
         else
         {
-            int effect = oysay+1;
-            PlayerPrefs.SetInt("oy", effect);
+            PlayerPrefs.SetInt("oy", oysay + 1);
         }
 
         ManageRecords(); // now write the score that we got on the screen.
