@@ -45,10 +45,7 @@ public class PauseMenu : MonoBehaviour {
         
         // A missing or zero saved TimeScale falls back to 2. Time.timeScale carries across scene
         // loads, so Retry and Exit restore it too before loading.
-        if (PlayerPrefs.GetFloat
-            
-            ("TimeScale") != 0) // If the time scale isn't 0
-            
+        if (PlayerPrefs.GetFloat ("TimeScale") != 0) // If the time scale isn't 0
             Time.timeScale = PlayerPrefs.GetFloat ("TimeScale"); // Return the time scale to it's normal value
 		else 
 			Time.timeScale = 2; // Else make it 2 
@@ -61,7 +58,7 @@ public class PauseMenu : MonoBehaviour {
 			Time.timeScale = PlayerPrefs.GetFloat ("TimeScale"); // return the time scale to normal
 		else 
 			Time.timeScale = 2; // else make it 2
-		SceneManager.LoadScene (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name); // restart the track scene
+		SceneManager.LoadScene (SceneManager.GetActiveScene().name); // restart the track scene
 
 	}
 
