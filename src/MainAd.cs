@@ -126,11 +126,12 @@ public class MainAd : MonoBehaviour {
 		yield return imageURLWWW;
 		
         
-        if (imageURLWWW.texture != null && imageURLWWW.texture.width >= 480 && imageURLWWW.texture.height >= 320) { // resim doluysa alttakiler çalışacak
+		Texture2D texture = imageURLWWW.texture; // each read of texture makes a new one, so it is read once
+        if (texture != null && texture.width >= 480 && texture.height >= 320) { // resim doluysa alttakiler çalışacak
 			// Get a sprite
             // The rectangle takes 480 by 320 pixels from the texture's bottom-left corner, so the
             // image is expected to be at least that size. The pivot sits at that corner.
-            Sprite sprite = Sprite.Create(imageURLWWW.texture, new Rect(0f, 0f, 480, 320), Vector2.zero);
+            Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, 480, 320), Vector2.zero);
 			
 			//assign the sprite to the button's image
 			
